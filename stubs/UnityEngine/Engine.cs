@@ -75,7 +75,7 @@ namespace UnityEngine
             }
             toDestroy.Clear();
             fixedTimeLeft = 0.0f;
-            Input.EndFrame();
+            Input.Clear();
             SceneManager.requestedBuildIndex = -1;
             Application.quitRequested = false;
         }

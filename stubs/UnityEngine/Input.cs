@@ -55,6 +55,14 @@ namespace UnityEngine
         public static bool GetMouseButton(int index) => index == 0 && button;
         public static bool GetMouseButtonDown(int index) => GetMouseButton(index) && !buttonBefore;
 
+        internal static void Clear()
+        {
+            held.Clear();
+            button = false;
+            mousePosition = new Vector3();
+            EndFrame();
+        }
+
         internal static void EndFrame()
         {
             heldBefore.Clear();
