@@ -53,6 +53,13 @@ static class Play
         Engine.Frame(0.02f);
     }
 
+    public static void Near(Vector3 expected, Vector3 actual)
+    {
+        Xunit.Assert.Equal(expected.x, actual.x, 2);
+        Xunit.Assert.Equal(expected.y, actual.y, 2);
+        Xunit.Assert.Equal(expected.z, actual.z, 2);
+    }
+
     public static void Press(KeyCode key)
     {
         Input.SetKey(key, true);

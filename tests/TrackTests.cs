@@ -34,7 +34,7 @@ public class TrackTests
     {
         Play.NewScene();
         Level.Segment("Turn", null, Vector3.zero, 0, 1, 8);
-        Particle part = Play.Shoot(Play.H, new Vector3(0, 0.5f, 0), new Vector3(0, 10, 0));
+        Particle part = Play.Shoot(Play.H, new Vector3(0.5f, 0.5f, 0), new Vector3(0, 10, 0));
 
         Play.Run(0.5f);
         Assert.Equal(8.0f, (part.transform.position - new Vector3(8, 0, 0)).magnitude, 1);
