@@ -84,7 +84,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        internal static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         // Angles in degrees, turned about z first, then x, then y.
         public static Quaternion Euler(float x, float y, float z)

@@ -73,7 +73,7 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject(string name = "GameObject")
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform { gameObject = this };
