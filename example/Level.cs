@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class Level
 {
-    public static readonly Color Grey = new Color(0.6f, 0.6f, 0.6f);
+    static readonly Color Grey = new Color(0.6f, 0.6f, 0.6f);
 
     public static Mesh Rectangle(float xMin, float yMin, float xMax, float yMax)
     {
@@ -36,14 +36,12 @@ public static class Level
         return go;
     }
 
-    public static TextMesh Text(string name, Transform parent, Vector3 position, string text = "")
+    public static TextMesh Text(string name, Transform parent, Vector3 position)
     {
         var go = new GameObject(name);
         go.transform.parent = parent;
         go.transform.position = position;
-        TextMesh textMesh = go.AddComponent<TextMesh>();
-        textMesh.text = text;
-        return textMesh;
+        return go.AddComponent<TextMesh>();
     }
 
     public static TypeParticle Type(string visibleName, string symbol, Color color)
@@ -163,7 +161,7 @@ public static class Level
         return manager;
     }
 
-    public static GameObject Panel(string name, Transform cam, Mesh mesh)
+    static GameObject Panel(string name, Transform cam, Mesh mesh)
     {
         GameObject panel = Solid(name, cam, new Vector3(0, 0, -29), mesh, new Color(0.1f, 0.1f, 0.1f));
         panel.layer = 10;
