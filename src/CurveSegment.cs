@@ -33,8 +33,8 @@ public class CurveSegment : Block {
 	
 	void CreateMesh()
     {
-        // Fewer than one subdivision means no mesh is built.
-        if (subdiv < 1)
+        // Fewer than two subdivisions means no mesh is built.
+        if (subdiv < 2)
         {
             return;
         }
@@ -62,7 +62,7 @@ public class CurveSegment : Block {
         var coeff = Mathf.Max(length,(size * curve * Mathf.PI));
         for (var s = 0; s < subdiv; ++s)
         {
-            // With subdiv equal to 1 this divides by zero; with two or more, t runs from 0 to 1.
+            // t runs from 0 to 1.
             float t = (float)s/ (float)(subdiv-1);
             // The arc sweeps curve times 90 degrees around a centre at x = size, and the straight
             // length adds along y.

@@ -308,6 +308,11 @@ public class Manager : MonoBehaviour
 
 					lastBlockHover = null;
 					newBlockHover = null;
+
+					// clear tooltip
+					menuBlockName.text = "";
+					menuBlockDescription.text = "";
+					menuBlockDescription2.text = "";
 				}
 			}
 

@@ -35,6 +35,11 @@ public class Particle : MonoBehaviour
 		{
 			Destroy(ribbon.gameObject);
 		}
+		// The copied material belongs to this particle alone.
+		if (meshRenderer)
+		{
+			Destroy(meshRenderer.sharedMaterial);
+		}
 	}
 
 	public void DestroyParticle()

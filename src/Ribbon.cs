@@ -151,4 +151,14 @@ public class Ribbon : MonoBehaviour
 	{
 		CreateRibbon();
 	}
+
+	// The material and mesh made at runtime belong to this ribbon alone.
+	void OnDestroy()
+	{
+		if (meshRenderer)
+		{
+			Destroy(meshRenderer.sharedMaterial);
+			Destroy(ribbonMesh);
+		}
+	}
 }

@@ -46,10 +46,17 @@ namespace UnityEngine
             return (T)Engine.Copy(original);
         }
 
-        // Takes effect at the end of the frame.
+        // Takes effect at the end of the frame; an asset such as a mesh or material goes at once.
         public static void Destroy(Object obj)
         {
-            Engine.Destroy((obj as Component)?.gameObject ?? (GameObject)obj);
+            if (obj is Component || obj is GameObject)
+            {
+                Engine.Destroy((obj as Component)?.gameObject ?? (GameObject)obj);
+            }
+            else
+            {
+                obj.destroyed = true;
+            }
         }
 
         public static T FindObjectOfType<T>() where T : Component
