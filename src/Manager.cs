@@ -251,11 +251,11 @@ public class Manager : MonoBehaviour
 				{
 					Vector3 newP = mousePosition + dragStartPos;
 					// snap on grid
-					float gg = 2.0f;
+					float gridSize = 2.0f;
 					// Rounds to the nearest multiple of 2, e.g. x = 3.1 goes to 4 and x = 2.9 goes
 					// to 2.
-					newP.x = Mathf.Floor(newP.x / gg + 0.5f) * gg;
-					newP.y = Mathf.Floor(newP.y / gg + 0.5f) * gg;
+					newP.x = Mathf.Floor(newP.x / gridSize + 0.5f) * gridSize;
+					newP.y = Mathf.Floor(newP.y / gridSize + 0.5f) * gridSize;
 					Vector3 moveByOffset = (newP - currentBlockDrag.transform.position);
 					currentBlockDrag.transform.position += moveByOffset;
 					// Holds the dragged block just in front of the menu depth so it draws over it.
