@@ -43,8 +43,7 @@ public class Captor : Block {
         // Showing the finish menu repeats every physics step once the goal is met.
         if (particleCapted >= particleRequest)
         {
-            Manager Man = Manager.Inst;
-            Man.menuFinish.SetActive(true);
+            Manager.Inst.menuFinish.SetActive(true);
         }
     }
 

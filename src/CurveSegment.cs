@@ -70,8 +70,8 @@ public class CurveSegment : Block {
             float Y = Mathf.Sin(curve * t * Mathf.PI * 0.5f);
             // A negative curve flips the inner and outer edges so the strip keeps its width.
             var coeffCurv = (curve > -0.01f ? 1.0f : (-1.0f));
-            Vector3 vert0 = new Vector3(X  * (size- width* coeffCurv) + size, Y * (size - width * coeffCurv) + ((float)t) * length, 0);
-            Vector3 vert1 = new Vector3(X  * (size+ width* coeffCurv) + size, Y * (size + width * coeffCurv) + ((float)t) * length, 0);
+            Vector3 vert0 = new Vector3(X  * (size- width* coeffCurv) + size, Y * (size - width * coeffCurv) + t * length, 0);
+            Vector3 vert1 = new Vector3(X  * (size+ width* coeffCurv) + size, Y * (size + width * coeffCurv) + t * length, 0);
             vertices.Add(vert0);
             vertices.Add(vert1);
             uvs.Add(new Vector2(0, t*coeff));

@@ -59,10 +59,8 @@ public class Ribbon : MonoBehaviour
 			// Runs 0 to 1 along the trail; with one point this would divide by zero, but the mesh
 			// stays unused then.
 			float ImScale = ((float)i / (float)(RibbonDetail - 1));
-			Vector3 myOffset = initSpot;
-			Vector3 myOffset2 = initSpot;
-			Vertices.Add(myOffset);
-			Vertices.Add(myOffset2);
+			Vertices.Add(initSpot);
+			Vertices.Add(initSpot);
 			UVs.Add(new Vector2(0.0f, ImScale));
 			UVs.Add(new Vector2(1.0f, ImScale));
 			if (i > 0)
