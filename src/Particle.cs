@@ -56,7 +56,7 @@ public class Particle : MonoBehaviour
 	{
 		const float maxBackRay = 8.0f;
 		// Leaves out layer 10 so those colliders never count as blocks that steer particles.
-		int layerBlocks = ~(1 << 10);// hits every layer except layer 10
+		int layerBlocks = ~(1 << 10);
 		RaycastHit hit;
 		bool didHit = Physics.Raycast(pos + Vector3.back * maxBackRay, Vector3.forward,
 			out hit, maxBackRay * 2.0f, layerBlocks);
